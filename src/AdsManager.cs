@@ -1,0 +1,253 @@
+using System;
+using Facebook.Unity;
+using UnityEngine;
+
+public class AdsManager : Singleton<AdsManager>
+{
+	private int countInitialization;
+
+	private int countRewardBasedVideo;
+
+	public AdsAdMob theAdsAdmob;
+
+	public AdsUnity theAdsUnity;
+
+	public AdsFacebook theAdsFacebook;
+
+	[HideInInspector]
+	public int indextWaitVideoFull = 3;
+
+	[HideInInspector]
+	public bool isShowBanner;
+
+	public static DelegateRewardBasedVideo OnRewardBasedVideo;
+
+	public static DelegateRewardBasedVideo OnStartBasedVideo;
+
+	public static DelegateRewardBasedVideo OnCloseBasedVideo;
+
+	private void Awake()
+	{
+		if (Singleton<AdsManager>.instance == null)
+		{
+			Singleton<AdsManager>.instance = this;
+			UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+		}
+		else if (Singleton<AdsManager>.instance != null)
+		{
+			UnityEngine.Object.Destroy(base.gameObject);
+		}
+	}
+
+	private void Start()
+	{
+		this.theAdsAdmob = new AdsAdMob();
+		this.theAdsFacebook = new AdsFacebook();
+		this.theAdsUnity = new AdsUnity();
+		this.CallAfterSecond();
+	}
+
+	private void CallAfterSecond()
+	{
+		this.theAdsAdmob.Awake();
+		this.theAdsUnity.Start();
+		this.theAdsAdmob.RequestInterstitial();
+		this.theAdsAdmob.RequestRewardBasedVideo();
+		this.theAdsFacebook.RequestInterstitial();
+		this.theAdsFacebook.RequestRewardAD();
+		this.HideBanner();
+		this.RequestBannerAds();
+		if (FB.IsInitialized)
+		{
+			FB.ActivateApp();
+		}
+		else
+		{
+			FB.Init(delegate
+			{
+				FB.ActivateApp();
+			}, null, null);
+		}
+	}
+
+	public void ShowInterstitialAds()
+	{
+		string[] array;
+		if (Singleton<FirebaseManager>.Instance != null)
+		{
+			if (Singleton<FirebaseManager>.Instance.arrStringFull.Length > 0)
+			{
+				array = Singleton<FirebaseManager>.Instance.arrStringFull;
+			}
+			else
+			{
+				array = new string[]
+				{
+					"1",
+					"0"
+				};
+			}
+		}
+		else
+		{
+			array = new string[]
+			{
+				"1",
+				"0"
+			};
+		}
+		bool flag = false;
+		for (int i = 0; i < array.Length; i++)
+		{
+			int num = this.countInitialization + i;
+			if (num >= array.Length)
+			{
+				num -= array.Length;
+			}
+			flag = this.SelectInterstitialAds(array[num]);
+			if (flag)
+			{
+				break;
+			}
+		}
+		if (!flag)
+		{
+			this.SelectInterstitialAds("0");
+		}
+		this.countInitialization++;
+		if (this.countInitialization == array.Length)
+		{
+			this.countInitialization = 0;
+		}
+		this.LoadInterstitialAds(array[this.countInitialization]);
+	}
+
+	private bool SelectInterstitialAds(string numberAds)
+	{
+		switch (numberAds)
+		{
+		case "0":
+			return this.theAdsAdmob.ShowInterstitial();
+		case "1":
+			return this.theAdsFacebook.ShowInterstitial();
+		case "2":
+			return this.theAdsUnity.ShowFullAD();
+		default:
+			return false;
+		}
+	}
+
+	private void LoadInterstitialAds(string typeAds)
+	{
+		switch (typeAds)
+		{
+		case "0":
+			this.theAdsAdmob.RequestInterstitial();
+			break;
+		case "1":
+			this.theAdsFacebook.RequestInterstitial();
+			break;
+		}
+	}
+
+	public void ShowRewardedVideo()
+	{
+		string[] array;
+		if (Singleton<FirebaseManager>.Instance != null)
+		{
+			if (Singleton<FirebaseManager>.Instance.arrStringReward.Length > 0)
+			{
+				array = Singleton<FirebaseManager>.Instance.arrStringReward;
+			}
+			else
+			{
+				array = new string[]
+				{
+					"2",
+					"0"
+				};
+			}
+		}
+		else
+		{
+			array = new string[]
+			{
+				"2",
+				"0"
+			};
+		}
+		bool flag = false;
+		for (int i = 0; i < array.Length; i++)
+		{
+			int num = this.countRewardBasedVideo + i;
+			if (num >= array.Length)
+			{
+				num -= array.Length;
+			}
+			flag = this.SelectRewardedVideo(array[num]);
+			if (flag)
+			{
+				break;
+			}
+		}
+		if (!flag)
+		{
+			flag = this.SelectRewardedVideo("0");
+		}
+		this.countRewardBasedVideo++;
+		if (this.countRewardBasedVideo == array.Length)
+		{
+			this.countRewardBasedVideo = 0;
+		}
+		this.LoadRewardedVideo(array[this.countRewardBasedVideo]);
+	}
+
+	private bool SelectRewardedVideo(string numberAds)
+	{
+		switch (numberAds)
+		{
+		case "0":
+			return this.theAdsAdmob.ShowRewardBasedVideo();
+		case "1":
+			return this.theAdsFacebook.ShowRewardAD();
+		case "2":
+			return this.theAdsUnity.ShowRewardedAd();
+		default:
+			return false;
+		}
+	}
+
+	private void LoadRewardedVideo(string typeAds)
+	{
+		switch (typeAds)
+		{
+		case "0":
+			this.theAdsAdmob.RequestRewardBasedVideo();
+			break;
+		case "1":
+			this.theAdsFacebook.RequestRewardAD();
+			break;
+		}
+	}
+
+	public void RequestBannerAds()
+	{
+		this.theAdsFacebook.RequestBanner();
+	}
+
+	public void HideBanner()
+	{
+		this.isShowBanner = false;
+		this.theAdsFacebook.HideBanner();
+		this.theAdsAdmob.HideBanner();
+	}
+
+	public void ShowBanner()
+	{
+		this.isShowBanner = true;
+		if (!this.theAdsFacebook.ShowBanner() && !this.theAdsAdmob.ShowBanner())
+		{
+			this.RequestBannerAds();
+		}
+	}
+}

@@ -1,0 +1,35 @@
+using Spine.Unity;
+using UnityEngine;
+
+public class AnimationSpineComplete : MonoBehaviour
+{
+    SkeletonAnimation skeletonAnimation;
+
+    public AudioSource audioSource;
+
+    void Awake()
+    {
+        skeletonAnimation = GetComponent<SkeletonAnimation>();
+
+        skeletonAnimation.AnimationState.Complete += delegate
+        {
+            skeletonAnimation.state.ClearTrack(0);
+            skeletonAnimation.skeleton.SetToSetupPose();
+            Singleton<ObjectPools>.Instance.Deactivate(gameObject);
+        };
+    }
+
+    public void ClearTrackAnm(string anm_name)
+    {
+        skeletonAnimation.state.SetAnimation(0, anm_name, false);
+    }
+
+    public void SetAudioSource()
+    {
+        if (audioSource != null)
+        {
+            audioSource.volume = Singleton<AudioManager>.Instance.effectVolume;
+        }
+    }
+
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ButtonSkill : MonoBehaviour
+{
+    public Sprite spriteOut;
+
+    public int indexWeapon;
+
+    public int numberSkill;
+
+    public string weaponNameAnimation;
+
+    [HideInInspector]
+    public int numberScore = 1000;
+
+    public void getTextNumberSkill()
+    {
+        transform.GetComponentInChildren<Text>().text = numberSkill.ToString();
+    }
+
+    public void getSpriteOut()
+    {
+        GetComponent<Image>().sprite = spriteOut;
+    }
+}

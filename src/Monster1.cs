@@ -1,0 +1,95 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using Spine.Unity;
+using Spine.Unity.Examples;
+using Spine;
+public class Monster1 : Monsters
+{
+    [SerializeField]
+    private AnimationReferenceAsset idle;
+    [SerializeField]
+    private AnimationReferenceAsset boomb;
+    bool isBoomb;
+    [SerializeField]
+    private float radius;
+    [SerializeField]
+    private float power;
+    public override void Start()
+    {
+        base.Start();
+        skeletonAnimation.AnimationState.Complete += delegate (TrackEntry boombTrack)
+        {
+            if (boombTrack.ToString() == "anim_va_cham")
+            {
+                skeletonAnimation.state.ClearTrack(0);
+                skeletonAnimation.skeleton.SetToSetupPose();
+                this.PostEvent(EventID.OnPower, numberPower);
+                var gameobject = ObjectPools.Instance.GetPooledObject(9, transform.position, Quaternion.identity);
+                var animationSpine = gameobject.GetComponent<AnimationSpineComplete>();
+                animationSpine.ClearTrackAnm("animation");
+            }
+        };
+    }
+    public override void CollisionBoom(float speed)
+    {
+        base.CollisionBoom(speed);
+        isBoomb = true;
+    }
+    private void FixedUpdate()
+    {
+        if (isBoomb)
+        {
+            Vector3 explosionPos = transform.position;
+            Collider2D[] colliders = Physics2D.OverlapCircleAll(explosionPos, radius);
+            foreach (Collider2D hit in colliders)
+            {
+                if (hit != null && hit.GetComponent<Rigidbody2D>() != null)
+                {
+                    Rigidbody2D rb = hit.GetComponent<Rigidbody2D>();
+                     rb.AddExplosionForce(power, explosionPos, radius);
+                    Vector3 temp = rb.transform.position - explosionPos;
+                    float calc = 1 - (temp.magnitude / radius);
+
+
+                    if (hit.GetComponent<ItemController>() != null)
+                    {
+                        ItemController itemController = hit.GetComponent<ItemController>();
+                        itemController.CollisionBoom((temp.normalized * power * calc).magnitude);
+                    }
+                    if (hit.GetComponent<Monsters>() != null)
+                    {
+                        Monsters itemController = hit.GetComponent<Monsters>();
+                        itemController.CollisionBoom((temp.normalized * power * calc).magnitude);
+                    }
+
+                    if (hit.GetComponent<Cord>() != null)
+                    {
+                        Cord cord = hit.GetComponent<Cord>();
+                        cord.CollisionBoom((temp.normalized * power * calc).magnitude);
+                    }
+
+                }
+            }
+            StartCoroutine(Deactivate1());
+        }
+
+    }
+    IEnumerator Deactivate1()
+    {
+        yield return new WaitForSeconds(0.1f);
+        AudioManager.Instance.Play("BomNo");
+        var gameobject = ObjectPools.Instance.GetPooledObject(9, transform.position, Quaternion.identity);
+        var animationSpine = gameobject.GetComponent<AnimationSpineComplete>();
+        animationSpine.ClearTrackAnm("animation");
+        ObjectPools.Instance.Deactivate(gameObject);
+    }
+    public override void Deactivate()
+    {
+        base.Deactivate();
+        var gameobject = ObjectPools.Instance.GetPooledObject(9, transform.position, Quaternion.identity);
+        var animationSpine = gameobject.GetComponent<AnimationSpineComplete>();
+        animationSpine.ClearTrackAnm("animation");
+        ObjectPools.Instance.Deactivate(gameObject);
+    }
+}

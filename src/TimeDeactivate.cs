@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class TimeDeactivate : MonoBehaviour
+{
+    protected float timeDeactivate;
+    [SerializeField]
+    protected float timeDefaulDeactivate;
+    // Update is called once per frame
+    void Update()
+    {
+        timeDeactivate += Time.fixedDeltaTime;
+        if (timeDeactivate >= timeDefaulDeactivate)
+        {
+            gameObject.SetActive(false);
+            timeDeactivate = 0;
+        }
+    }
+}

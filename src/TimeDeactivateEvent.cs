@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class TimeDeactivateEvent : MonoBehaviour
+{
+    public void Deactivate()
+    {
+        Destroy(gameObject);
+    }
+}
