@@ -318,7 +318,7 @@ public class Canvas2GameController : Singleton<Canvas2GameController>
 
   public void SetCoin()
   {
-    coin += numberStars;
+    coin += Singleton<GameManager>.Instance.numberStars;
     textCoin.text = coin.ToString();
     PlayerPrefs.SetInt("Coin", coin);
   }

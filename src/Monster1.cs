@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using EventFramework;
 using Spine.Unity;
 using Spine.Unity.Examples;
 using Spine;

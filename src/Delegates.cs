@@ -1,0 +1,3 @@
+public delegate void DelegateRewardBasedVideo();
+
+public delegate void LoadImageSucces(string file);
