@@ -33,13 +33,14 @@ public static class World
     }
 
     /// <summary>Starts the game as the host does, on a new data folder unless one is given.</summary>
-    public static void Start(string data = null)
+    public static string Start(string data = null, string server = Server)
     {
         EnsureServer();
         Application.persistentDataPath = data ?? Directory.CreateTempSubdirectory("game-").FullName;
-        UnityWebRequest.server = Server;
+        UnityWebRequest.server = server;
         FirebaseDatabase.file = Path.Combine(Repo, "stubs", "firebase.json");
         Host.Start();
+        return Application.persistentDataPath;
     }
 
     static void EnsureServer()
