@@ -76,6 +76,9 @@ public static class World
     /// <summary>A panel of the in-game canvas, shown or not.</summary>
     public static GameObject Panel(string field) => Get<GameObject>(Canvas2GameController.Instance, field);
 
+    /// <summary>The objects of one pool of ObjectPools.</summary>
+    public static System.Collections.Generic.List<GameObject> Pool(int index) => Get<System.Collections.Generic.List<GameObject>[]>(ObjectPools.Instance, "listPool")[index];
+
     public static T Get<T>(object target, string field)
     {
         for (var t = target.GetType(); t != null; t = t.BaseType)
