@@ -429,6 +429,10 @@ namespace UnityEngine
             Send("FixedUpdate");
             Physics2D.Step();
             Send("Update");
+            if (Input.dragged != null)
+            {
+                SendTo(Input.dragged, "OnMouseDrag", null);
+            }
             foreach (var r in routines.ToList())
             {
                 if (r.owner == null || !r.owner.gameObject.activeInHierarchy)

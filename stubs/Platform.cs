@@ -36,6 +36,9 @@ namespace UnityEngine
         public static readonly HashSet<string> buttons = new HashSet<string>(), buttonsDown = new HashSet<string>();
         public static Vector3 mousePosition;
 
+        /// <summary>The object the mouse holds and drags, sent OnMouseDrag each frame.</summary>
+        public static GameObject dragged;
+
         public static int touchCount => touches.Count;
         public static Touch GetTouch(int index) => touches[index];
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
@@ -53,6 +56,7 @@ namespace UnityEngine
         internal static void Clear()
         {
             EndFrame();
+            dragged = null;
             axes.Clear();
             buttons.Clear();
         }

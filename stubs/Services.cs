@@ -9,7 +9,6 @@ namespace UnityEngine
             Advertisements.Advertisement.result = Advertisements.ShowResult.Finished;
             Facebook.Unity.FB.IsInitialized = false;
             GoogleMobileAds.Api.RewardBasedVideoAd.instance = null;
-            AudienceNetwork.AdSettings.noFill = false;
             AudienceNetwork.AdSettings.testDevices.Clear();
         }
     }
