@@ -113,6 +113,8 @@ public static class Host
     public static void Show()
     {
         Console.WriteLine("scene " + SceneManager.GetActiveScene().name);
+        var panels = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject.name).Where(n => n.StartsWith("Panel") || n.StartsWith("Dialog"));
+        Console.WriteLine("  panels: " + string.Join(", ", panels));
         foreach (var text in Object.FindObjectsOfType<Text>().Where(t => t.text.Trim().Length > 0))
         {
             Console.WriteLine("  " + text.gameObject.name + ": " + text.text);

@@ -26,16 +26,9 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class AdFailedToLoadEventArgs : EventArgs
-    {
-        public string Message;
-    }
+    public class AdFailedToLoadEventArgs : EventArgs { }
 
-    public class Reward : EventArgs
-    {
-        public string Type = "coins";
-        public double Amount = 1;
-    }
+    public class Reward : EventArgs { }
 
     public class AdSize
     {
@@ -74,17 +67,22 @@ namespace GoogleMobileAds.Api
         public void Destroy() => visible = false;
     }
 
-    public class InterstitialAd
+    /// <summary>What AdMob's full-screen ads share: a load answers loaded, a show plays and closes.</summary>
+    public class FullScreenAd
     {
         public event EventHandler<EventArgs> OnAdLoaded, OnAdOpening, OnAdClosed, OnAdLeavingApplication;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        readonly string kind;
         bool loaded;
 
-        public InterstitialAd(string adUnitId) { }
-
-        public void LoadAd(AdRequest request)
+        internal FullScreenAd(string kind)
         {
-            Engine.Print("AdMob interstitial requested");
+            this.kind = kind;
+        }
+
+        protected void Load()
+        {
+            Engine.Print("AdMob " + kind + " requested");
             Engine.Later(() =>
             {
                 loaded = true;
@@ -97,49 +95,42 @@ namespace GoogleMobileAds.Api
         public void Show()
         {
             loaded = false;
-            Engine.Print("AdMob interstitial shown");
+            Engine.Print("AdMob " + kind + " shown");
             Engine.Later(() =>
             {
                 OnAdOpening?.Invoke(this, EventArgs.Empty);
+                Played();
                 OnAdClosed?.Invoke(this, EventArgs.Empty);
             });
         }
+
+        protected virtual void Played() { }
 
         public void Destroy() => loaded = false;
     }
 
-    public class RewardBasedVideoAd
+    public class InterstitialAd : FullScreenAd
+    {
+        public InterstitialAd(string adUnitId) : base("interstitial") { }
+
+        public void LoadAd(AdRequest request) => Load();
+    }
+
+    public class RewardBasedVideoAd : FullScreenAd
     {
         internal static RewardBasedVideoAd instance;
         public static RewardBasedVideoAd Instance => instance ??= new RewardBasedVideoAd();
-        public event EventHandler<EventArgs> OnAdLoaded, OnAdOpening, OnAdStarted, OnAdClosed, OnAdLeavingApplication;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdStarted;
         public event EventHandler<Reward> OnAdRewarded;
-        bool loaded;
 
-        public void LoadAd(AdRequest request, string adUnitId)
+        RewardBasedVideoAd() : base("rewarded video") { }
+
+        public void LoadAd(AdRequest request, string adUnitId) => Load();
+
+        protected override void Played()
         {
-            Engine.Print("AdMob rewarded video requested");
-            Engine.Later(() =>
-            {
-                loaded = true;
-                OnAdLoaded?.Invoke(this, EventArgs.Empty);
-            });
-        }
-
-        public bool IsLoaded() => loaded;
-
-        public void Show()
-        {
-            loaded = false;
-            Engine.Print("AdMob rewarded video shown");
-            Engine.Later(() =>
-            {
-                OnAdOpening?.Invoke(this, EventArgs.Empty);
-                OnAdStarted?.Invoke(this, EventArgs.Empty);
-                OnAdRewarded?.Invoke(this, new Reward());
-                OnAdClosed?.Invoke(this, EventArgs.Empty);
-            });
+            OnAdStarted?.Invoke(this, EventArgs.Empty);
+            OnAdRewarded?.Invoke(this, new Reward());
         }
     }
 }

@@ -78,8 +78,7 @@ namespace UnityEngine
 
     public struct Bounds
     {
-        public Vector3 center, size;
-        public Vector3 extents => size / 2;
+        public Vector3 size;
     }
 
     public static class Mathf

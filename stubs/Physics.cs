@@ -47,8 +47,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public GameObject gameObject;
-        public Collider2D collider;
-        public Rigidbody2D rigidbody;
         public Vector2 relativeVelocity;
         public ContactPoint2D[] contacts;
     }
@@ -145,18 +143,18 @@ namespace UnityEngine
                 stopped = true;
                 if (first)
                 {
-                    Engine.SendTo(own.gameObject, "OnCollisionEnter2D", Hit(other, otherBody, relative, point));
-                    Engine.SendTo(other.gameObject, "OnCollisionEnter2D", Hit(own, body, relative * -1, point));
+                    Engine.SendTo(own.gameObject, "OnCollisionEnter2D", Hit(other, relative, point));
+                    Engine.SendTo(other.gameObject, "OnCollisionEnter2D", Hit(own, relative * -1, point));
                 }
             }
             return stopped;
         }
 
-        static Collision2D Hit(Collider2D collider, Rigidbody2D body, Vector2 relative, Vector2 point)
+        static Collision2D Hit(Collider2D collider, Vector2 relative, Vector2 point)
         {
             return new Collision2D
             {
-                gameObject = collider.gameObject, collider = collider, rigidbody = body, relativeVelocity = relative,
+                gameObject = collider.gameObject, relativeVelocity = relative,
                 contacts = new[] { new ContactPoint2D { point = point } }
             };
         }

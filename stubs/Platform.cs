@@ -22,7 +22,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position, deltaPosition;
         public TouchPhase phase;
     }
@@ -201,7 +200,6 @@ namespace UnityEngine
 
         public Bounds bounds => new Bounds
         {
-            center = transform.position,
             size = sprite == null ? Vector3.zero : new Vector3(Math.Abs(sprite.rect.width / sprite.pixelsPerUnit * transform.localScale.x),
                 Math.Abs(sprite.rect.height / sprite.pixelsPerUnit * transform.localScale.y), 0)
         };
