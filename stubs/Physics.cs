@@ -122,7 +122,7 @@ namespace UnityEngine
             bool stopped = false;
             foreach (var other in colliders)
             {
-                if (other.gameObject == body.gameObject || other == null || !other.gameObject.activeInHierarchy || !Overlap(own, other, 0))
+                if (other == null || other.gameObject == body.gameObject || !other.gameObject.activeInHierarchy || !Overlap(own, other, 0))
                 {
                     continue;
                 }
