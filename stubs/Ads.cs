@@ -157,6 +157,24 @@ namespace AudienceNetwork
         public static bool noFill;
 
         public static void AddTestDevice(string deviceID) => testDevices.Add(deviceID);
+
+        // A load answers in the next frame: loaded, or "No fill" while noFill is set.
+        internal static void Load(string what, Action loaded, Action<string> failed)
+        {
+            Engine.Print("Audience Network " + what + " requested");
+            bool fail = noFill;
+            Engine.Later(() =>
+            {
+                if (fail)
+                {
+                    failed?.Invoke("No fill");
+                }
+                else
+                {
+                    loaded?.Invoke();
+                }
+            });
+        }
     }
 
     public class AdView : IDisposable
@@ -169,22 +187,7 @@ namespace AudienceNetwork
 
         public void Register(GameObject gameObject) { }
 
-        public void LoadAd()
-        {
-            Engine.Print("Audience Network banner requested");
-            bool fail = AdSettings.noFill;
-            Engine.Later(() =>
-            {
-                if (fail)
-                {
-                    AdViewDidFailWithError?.Invoke("No fill");
-                }
-                else
-                {
-                    AdViewDidLoad?.Invoke();
-                }
-            });
-        }
+        public void LoadAd() => AdSettings.Load("banner", () => AdViewDidLoad?.Invoke(), e => AdViewDidFailWithError?.Invoke(e));
 
         public bool Show(AdPosition position)
         {
@@ -214,22 +217,7 @@ namespace AudienceNetwork
 
         public void Register(GameObject gameObject) { }
 
-        public void LoadAd()
-        {
-            Engine.Print("Audience Network interstitial requested");
-            bool fail = AdSettings.noFill;
-            Engine.Later(() =>
-            {
-                if (fail)
-                {
-                    InterstitialAdDidFailWithError?.Invoke("No fill");
-                }
-                else
-                {
-                    InterstitialAdDidLoad?.Invoke();
-                }
-            });
-        }
+        public void LoadAd() => AdSettings.Load("interstitial", () => InterstitialAdDidLoad?.Invoke(), e => InterstitialAdDidFailWithError?.Invoke(e));
 
         public bool Show()
         {
