@@ -409,7 +409,11 @@ namespace UnityEngine
             SceneManager.Clear();
             Physics2D.contacts.Clear();
             PlayerPrefs.Reload();
-            Stand.ResetServices();
+            Advertisements.Advertisement.isInitialized = false;
+            Advertisements.Advertisement.result = Advertisements.ShowResult.Finished;
+            Facebook.Unity.FB.IsInitialized = false;
+            GoogleMobileAds.Api.RewardBasedVideoAd.instance = null;
+            AudienceNetwork.AdSettings.testDevices.Clear();
         }
 
         public static void Frame()
