@@ -165,8 +165,6 @@ namespace UnityEngine
         internal bool prefab;
         internal int sceneHandle;
 
-        public GameObject() : this("GameObject") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -255,7 +253,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag => gameObject.tag;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
     }

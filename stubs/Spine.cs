@@ -64,7 +64,6 @@ namespace Spine
 
     public class TrackEntry
     {
-        public int TrackIndex;
         public Animation Animation;
         public bool Loop;
         public float TrackTime;
@@ -89,7 +88,7 @@ namespace Spine
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            var entry = new TrackEntry { TrackIndex = trackIndex, Animation = data.FindAnimation(animationName), Loop = loop };
+            var entry = new TrackEntry { Animation = data.FindAnimation(animationName), Loop = loop };
             tracks[trackIndex] = entry;
             return entry;
         }
