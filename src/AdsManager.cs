@@ -102,7 +102,7 @@ public class AdsManager : Singleton<AdsManager>
 			int num = this.countInitialization + i;
 			if (num >= array.Length)
 			{
-				num -= array.Length;
+				num %= array.Length;
 			}
 			flag = this.SelectInterstitialAds(array[num]);
 			if (flag)
@@ -115,7 +115,7 @@ public class AdsManager : Singleton<AdsManager>
 			this.SelectInterstitialAds("0");
 		}
 		this.countInitialization++;
-		if (this.countInitialization == array.Length)
+		if (this.countInitialization >= array.Length)
 		{
 			this.countInitialization = 0;
 		}
@@ -182,7 +182,7 @@ public class AdsManager : Singleton<AdsManager>
 			int num = this.countRewardBasedVideo + i;
 			if (num >= array.Length)
 			{
-				num -= array.Length;
+				num %= array.Length;
 			}
 			flag = this.SelectRewardedVideo(array[num]);
 			if (flag)
@@ -195,7 +195,7 @@ public class AdsManager : Singleton<AdsManager>
 			flag = this.SelectRewardedVideo("0");
 		}
 		this.countRewardBasedVideo++;
-		if (this.countRewardBasedVideo == array.Length)
+		if (this.countRewardBasedVideo >= array.Length)
 		{
 			this.countRewardBasedVideo = 0;
 		}

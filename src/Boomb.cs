@@ -68,6 +68,7 @@ public class Boomb : Weapon
                             }
                         }
                     }
+                    weaponState = WeaponState.Idle;
                     StartCoroutine(Deactivate());
                 }
             }

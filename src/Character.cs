@@ -94,6 +94,7 @@ public class Character : Singleton<Character>
         Singleton<AudioManager>.Instance.Play(weapon.audioSource, weapon.nameAudioNem);
         characterState = CharacterState.WeaponFlying;
         isBecame = false;
+        Singleton<GameManager>.Instance.DeactivateAllButtonSkill();
         TimeSinceThrown = Time.time;
     }
 

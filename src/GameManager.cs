@@ -88,6 +88,10 @@ public class GameManager : Singleton<GameManager>
 
     public void DisplayNumberAddScore()
     {
+        if (Singleton<Character>.Instance.characterState == CharacterState.WeaponFlying)
+        {
+            ChangeButtonSkill();
+        }
         for (int i = 0; i < buttonSkills.Length; i++)
         {
             if (buttonSkills[i].numberSkill > 0)

@@ -72,6 +72,7 @@ public class Monster1 : Monsters
 
                 }
             }
+            isBoomb = false;
             StartCoroutine(Deactivate1());
         }
 

@@ -61,6 +61,9 @@ public class AdsTests
         }
         Assert.Equal(new[] { "AdMob interstitial shown", "Audience Network interstitial shown", "Unity Ads shown rewardedVideo", "AdMob interstitial shown" }, Shown());
         Assert.Equal(3, Engine.log.Count(l => l == "AdMob interstitial requested"));
+        FirebaseManager.Instance.arrStringFull = new[] { "1" };
+        AdsManager.Instance.ShowInterstitialAds();
+        Assert.Equal("Audience Network interstitial shown", Shown().Last());
     }
 
     [Fact]
@@ -77,6 +80,7 @@ public class AdsTests
         Assert.Equal(new[] { "Unity Ads shown rewardedVideo", "AdMob rewarded video shown" }, Shown());
         Assert.Equal(new[] { 2, 2, 2 }, counts);
         Advertisement.result = ShowResult.Skipped;
+        FirebaseManager.Instance.arrStringReward = new[] { "2" };
         AdsManager.Instance.ShowRewardedVideo();
         Engine.Frame();
         Assert.Equal(new[] { 3, 2, 3 }, counts);

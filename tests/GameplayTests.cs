@@ -71,6 +71,7 @@ public class GameplayTests
         var hero = Character.Instance;
         var bomb = hero.weapon;
         World.TapAt(Sky);
+        Host.Press("GameManager.ClickButtonSkill", "2");
         Assert.Equal(CharacterState.WeaponFlying, hero.characterState);
         Assert.Equal(WeaponState.Moving, bomb.weaponState);
         Assert.True(bomb.spriteRenderer.enabled);
@@ -132,6 +133,7 @@ public class GameplayTests
         Assert.False(World.Logged("sound BomNo"));
         Engine.Run(0.8f);
         Assert.True(World.Logged("sound BomNo"));
+        Assert.Equal(300, GameManager.Instance.score);
         Assert.Equal(WeaponState.Idle, bomb.weaponState);
         Assert.Contains(World.Pool(9), e => e.activeSelf);
         Assert.True(monster.forceNeeded < 100);
@@ -173,7 +175,7 @@ public class GameplayTests
         Engine.Run(0.6f);
         Assert.False(monster.gameObject.activeSelf);
         Assert.True(World.Logged("sound BomNo"));
-        Assert.False(item.gameObject.activeSelf);
+        Assert.True(item.gameObject.activeSelf && item.forceNeeded < 150);
         Assert.True(GameManager.Instance.score >= 100);
     }
 
@@ -189,6 +191,20 @@ public class GameplayTests
         Assert.True(World.Logged("sound RoiXuongDat"));
         Assert.Equal("anim_dung", Animation(World.Find<PlatformNay>()));
         Assert.True(GameManager.Instance.score >= 1000);
+    }
+
+    [Fact]
+    public void TheThrowThatCompletesTheLevelIsUsedAndEarnsNoBonus()
+    {
+        World.Start();
+        World.PlayLevel();
+        Host.Press("GameManager.ClickButtonSkill", "2");
+        var stone = GameManager.Instance.buttonSkillCurrent;
+        World.TapAt(new Vector3(5, 5, 0));
+        Assert.True(World.Until(() => World.Panel("panelGameComplete").activeSelf, 12));
+        Assert.Equal(0, stone.numberSkill);
+        Assert.Equal("0", stone.GetComponentInChildren<Text>().text);
+        Assert.Equal("+2000", BackGround.Instance.pointDisplayAddScore.GetChild(0).GetChild(0).GetComponent<Text>().text);
     }
 
     [Fact]
