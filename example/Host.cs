@@ -147,7 +147,7 @@ public static class Host
             var look = Look(t.gameObject);
             if (look != null)
             {
-                Console.WriteLine("  draws " + (t.parent == null ? "" : t.parent.gameObject.name + "/") + t.gameObject.name + " " + look + At(t, camera));
+                Console.WriteLine("  draws " + (t.parent == null ? "" : t.parent.gameObject.name + "/") + t.gameObject.name + " " + look + (camera == null ? "" : At(t, camera)));
             }
         }
         var buttons = Object.FindObjectsOfType<ButtonWire>().Select(w => w.handler + (w.key == null ? "" : " " + w.key)).Distinct();
@@ -176,7 +176,7 @@ public static class Host
     {
         for (var p = t; p != null; p = p.parent)
         {
-            if (camera == null || p.GetComponent<Canvas>() != null)
+            if (p.GetComponent<Canvas>() != null)
             {
                 return "";
             }
