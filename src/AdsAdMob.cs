@@ -133,6 +133,13 @@ public class AdsAdMob
 
 	public void HandleRewardBasedVideoFailedToLoad(object sender, AdFailedToLoadEventArgs args)
 	{
+		this.rewardBasedVideo.OnAdLoaded -= this.HandleRewardBasedVideoLoaded;
+		this.rewardBasedVideo.OnAdFailedToLoad -= this.HandleRewardBasedVideoFailedToLoad;
+		this.rewardBasedVideo.OnAdOpening -= this.HandleRewardBasedVideoOpened;
+		this.rewardBasedVideo.OnAdStarted -= this.HandleRewardBasedVideoStarted;
+		this.rewardBasedVideo.OnAdRewarded -= this.HandleRewardBasedVideoRewarded;
+		this.rewardBasedVideo.OnAdClosed -= this.HandleRewardBasedVideoClosed;
+		this.rewardBasedVideo.OnAdLeavingApplication -= this.HandleRewardBasedVideoLeftApplication;
 		this.rewardBasedVideo = null;
 	}
 

@@ -226,4 +226,9 @@ public class CameraController : Singleton<CameraController>
     {
         timeShake = 0.3f;
     }
+
+    private void OnDestroy()
+    {
+        Character.OnUltimateDelegate -= OnShaked;
+    }
 }

@@ -96,7 +96,18 @@ public class ImageLoader : Singleton<ImageLoader>
                 Directory.CreateDirectory(Application.persistentDataPath + folder);
             }
             byte[] data = www.downloadHandler.data;
-            File.WriteAllBytes(imagePath, data);
+            try
+            {
+                File.WriteAllBytes(imagePath, data);
+            }
+            catch (IOException)
+            {
+                // An image that can't be saved is dropped like a failed request.
+                isLoading = false;
+                listImages.RemoveAt(0);
+                LoadImage();
+                yield break;
+            }
             // The callback runs before the removal because index 0 is still the item being served.
             listImages[0].CallCallback(imagePath);
             listImages.RemoveAt(0);

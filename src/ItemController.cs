@@ -150,6 +150,10 @@ public class ItemController : MonoBehaviour
     {
         timeShake = 0.1f;
     }
+    void OnDestroy()
+    {
+        Character.OnUltimateDelegate -= OnShaked;
+    }
     public void Reset()
     {
         forceNeeded = forceNeededDefault;

@@ -40,6 +40,11 @@ public class Monsters : MonoBehaviour
     void Reset()
     {
         timeShake = 0;
+        forceNeeded = forceNeededDefault;
+    }
+    void OnDestroy()
+    {
+        Character.OnUltimateDelegate -= OnShaked;
     }
 
     public virtual void CollisionBoom(float speed)

@@ -1,6 +1,6 @@
 /*
  * Adds explosion-style pushes to 2D bodies: a push along the line from the blast point to the body
- * that shrinks linearly with distance, and optionally an extra upward push.
+ * that shrinks linearly with distance to none at the radius, and optionally an extra upward push.
  */
 using UnityEngine;
 
@@ -13,13 +13,13 @@ public static class Rigidbody2DExtension
     var dir = (body.transform.position - explosionPosition);
     // Example: with force 10, a body 2 units away and radius 5, wearoff is 0.6, giving a push of 6
     // away from the blast.
-    float wearoff = 1 - (dir.magnitude / explosionRadius);
+    float wearoff = Mathf.Clamp01(1 - (dir.magnitude / explosionRadius));
     body.AddForce(dir.normalized * explosionForce * wearoff);
   }
   public static void AddExplosionForce(this Rigidbody2D body, float explosionForce, Vector3 explosionPosition, float explosionRadius, float upliftModifier)
   {
     var dir = (body.transform.position - explosionPosition);
-    float wearoff = 1 - (dir.magnitude / explosionRadius);
+    float wearoff = Mathf.Clamp01(1 - (dir.magnitude / explosionRadius));
     Vector3 baseForce = dir.normalized * explosionForce * wearoff;
     body.AddForce(baseForce);
 

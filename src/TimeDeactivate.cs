@@ -8,7 +8,7 @@ public class TimeDeactivate : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        timeDeactivate += Time.fixedDeltaTime;
+        timeDeactivate += Time.deltaTime;
         if (timeDeactivate >= timeDefaulDeactivate)
         {
             gameObject.SetActive(false);

@@ -67,7 +67,7 @@ public class AdsTests
     }
 
     [Fact]
-    public void RewardedVideoRotatesSkipsTheEmptyPlacementAndPaysOnlyAFinishedUnityAd()
+    public void RewardedVideoRotatesSkipsTheEmptyPlacementPaysOnlyAFinishedUnityAdAndOnceAfterAFailedLoad()
     {
         World.Start();
         FirebaseManager.Instance.arrStringReward = new[] { "2", "1", "0" };
@@ -84,6 +84,14 @@ public class AdsTests
         AdsManager.Instance.ShowRewardedVideo();
         Engine.Frame();
         Assert.Equal(new[] { 3, 2, 3 }, counts);
+        var admob = AdsManager.Instance.theAdsAdmob;
+        admob.HandleRewardBasedVideoFailedToLoad(null, null);
+        admob.RequestRewardBasedVideo();
+        Engine.Frame();
+        FirebaseManager.Instance.arrStringReward = new[] { "0" };
+        AdsManager.Instance.ShowRewardedVideo();
+        Engine.Frame();
+        Assert.Equal(new[] { 4, 3, 4 }, counts);
     }
 
     [Fact]
