@@ -72,16 +72,16 @@ public class AdsManager : Singleton<AdsManager>
 
 	public void ShowInterstitialAds()
 	{
-		string[] array;
+		string[] adsOrder;
 		if (Singleton<FirebaseManager>.Instance != null)
 		{
 			if (Singleton<FirebaseManager>.Instance.arrStringFull.Length > 0)
 			{
-				array = Singleton<FirebaseManager>.Instance.arrStringFull;
+				adsOrder = Singleton<FirebaseManager>.Instance.arrStringFull;
 			}
 			else
 			{
-				array = new string[]
+				adsOrder = new string[]
 				{
 					"1",
 					"0"
@@ -90,36 +90,36 @@ public class AdsManager : Singleton<AdsManager>
 		}
 		else
 		{
-			array = new string[]
+			adsOrder = new string[]
 			{
 				"1",
 				"0"
 			};
 		}
-		bool flag = false;
-		for (int i = 0; i < array.Length; i++)
+		bool isShown = false;
+		for (int i = 0; i < adsOrder.Length; i++)
 		{
-			int num = this.countInitialization + i;
-			if (num >= array.Length)
+			int index = this.countInitialization + i;
+			if (index >= adsOrder.Length)
 			{
-				num %= array.Length;
+				index %= adsOrder.Length;
 			}
-			flag = this.SelectInterstitialAds(array[num]);
-			if (flag)
+			isShown = this.SelectInterstitialAds(adsOrder[index]);
+			if (isShown)
 			{
 				break;
 			}
 		}
-		if (!flag)
+		if (!isShown)
 		{
 			this.SelectInterstitialAds("0");
 		}
 		this.countInitialization++;
-		if (this.countInitialization >= array.Length)
+		if (this.countInitialization >= adsOrder.Length)
 		{
 			this.countInitialization = 0;
 		}
-		this.LoadInterstitialAds(array[this.countInitialization]);
+		this.LoadInterstitialAds(adsOrder[this.countInitialization]);
 	}
 
 	private bool SelectInterstitialAds(string numberAds)
@@ -152,16 +152,16 @@ public class AdsManager : Singleton<AdsManager>
 
 	public void ShowRewardedVideo()
 	{
-		string[] array;
+		string[] adsOrder;
 		if (Singleton<FirebaseManager>.Instance != null)
 		{
 			if (Singleton<FirebaseManager>.Instance.arrStringReward.Length > 0)
 			{
-				array = Singleton<FirebaseManager>.Instance.arrStringReward;
+				adsOrder = Singleton<FirebaseManager>.Instance.arrStringReward;
 			}
 			else
 			{
-				array = new string[]
+				adsOrder = new string[]
 				{
 					"2",
 					"0"
@@ -170,36 +170,36 @@ public class AdsManager : Singleton<AdsManager>
 		}
 		else
 		{
-			array = new string[]
+			adsOrder = new string[]
 			{
 				"2",
 				"0"
 			};
 		}
-		bool flag = false;
-		for (int i = 0; i < array.Length; i++)
+		bool isShown = false;
+		for (int i = 0; i < adsOrder.Length; i++)
 		{
-			int num = this.countRewardBasedVideo + i;
-			if (num >= array.Length)
+			int index = this.countRewardBasedVideo + i;
+			if (index >= adsOrder.Length)
 			{
-				num %= array.Length;
+				index %= adsOrder.Length;
 			}
-			flag = this.SelectRewardedVideo(array[num]);
-			if (flag)
+			isShown = this.SelectRewardedVideo(adsOrder[index]);
+			if (isShown)
 			{
 				break;
 			}
 		}
-		if (!flag)
+		if (!isShown)
 		{
-			flag = this.SelectRewardedVideo("0");
+			isShown = this.SelectRewardedVideo("0");
 		}
 		this.countRewardBasedVideo++;
-		if (this.countRewardBasedVideo >= array.Length)
+		if (this.countRewardBasedVideo >= adsOrder.Length)
 		{
 			this.countRewardBasedVideo = 0;
 		}
-		this.LoadRewardedVideo(array[this.countRewardBasedVideo]);
+		this.LoadRewardedVideo(adsOrder[this.countRewardBasedVideo]);
 	}
 
 	private bool SelectRewardedVideo(string numberAds)

@@ -44,9 +44,9 @@ public class BackGround : Singleton<BackGround>
         {
             audioSource.volume = Singleton<AudioManager>.Instance.effectVolume;
             Singleton<AudioManager>.Instance.Play(audioSource, "NuocBan");
-            AnimationSpineComplete bieuCamDong = Singleton<ObjectPools>.Instance.GetPooledObject(4,
+            AnimationSpineComplete splash = Singleton<ObjectPools>.Instance.GetPooledObject(4,
               other.transform.position, Quaternion.identity).GetComponent<AnimationSpineComplete>();
-            bieuCamDong.ClearTrackAnm("animation");
+            splash.ClearTrackAnm("animation");
         }
     }
 
@@ -75,7 +75,7 @@ public class BackGround : Singleton<BackGround>
 
     public void DisplayCanvasTextAdd(float number, Transform pointAdd)
     {
-        GameObject signObject = Instantiate(canvasTextAdd, pointAdd) as GameObject;
+        GameObject signObject = Instantiate(canvasTextAdd, pointAdd);
         signObject.transform.GetChild(0).GetComponent<Text>().text = "+" + number.ToString();
     }
 
@@ -87,12 +87,11 @@ public class BackGround : Singleton<BackGround>
             float ySize = sizeBgX * Screen.height / Screen.width;
             transform.localScale = new Vector3(1, ySize / sizeBgY, 0);
 
-            return sizeBgX * Screen.height / Screen.width;
+            return ySize;
         } else
         {
             // set by Sizey
-            float xSize = sizeBgY;
-            transform.localScale = new Vector3(xSize * Screen.width / Screen.height / sizeBgX, 1, 0);
+            transform.localScale = new Vector3(sizeBgY * Screen.width / Screen.height / sizeBgX, 1, 0);
 
             return sizeBgY;
         }

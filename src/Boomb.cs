@@ -46,25 +46,25 @@ public class Boomb : Weapon
                         {
                             Rigidbody2D rb = hit.GetComponent<Rigidbody2D>();
                             rb.AddExplosionForce(power, explosionPos, radius);
-                            Vector3 temp = rb.transform.position - explosionPos;
-                            float calc = 1 - (temp.magnitude / radius);
+                            Vector3 offset = rb.transform.position - explosionPos;
+                            float wearoff = 1 - (offset.magnitude / radius);
 
 
                             if (hit.GetComponent<ItemController>() != null)
                             {
                                 ItemController itemController = hit.GetComponent<ItemController>();
-                                itemController.CollisionBoom((temp.normalized * power * calc).magnitude);
+                                itemController.CollisionBoom((offset.normalized * power * wearoff).magnitude);
                             }
                             if (hit.GetComponent<Monsters>() != null)
                             {
-                                Monsters itemController = hit.GetComponent<Monsters>();
-                                itemController.CollisionBoom((temp.normalized * power * calc).magnitude);
+                                Monsters monster = hit.GetComponent<Monsters>();
+                                monster.CollisionBoom((offset.normalized * power * wearoff).magnitude);
                             }
 
                             if (hit.GetComponent<Cord>() != null)
                             {
                                 Cord cord = hit.GetComponent<Cord>();
-                                cord.CollisionBoom((temp.normalized * power * calc).magnitude);
+                                cord.CollisionBoom((offset.normalized * power * wearoff).magnitude);
                             }
                         }
                     }
@@ -85,8 +85,8 @@ public class Boomb : Weapon
     {
         yield return new WaitForSeconds(0.1f);
         AudioManager.Instance.Play("BomNo");
-        var gameobject = ObjectPools.Instance.GetPooledObject(9, transform.position, Quaternion.identity);
-        var animationSpine = gameobject.GetComponent<AnimationSpineComplete>();
+        var explosion = ObjectPools.Instance.GetPooledObject(9, transform.position, Quaternion.identity);
+        var animationSpine = explosion.GetComponent<AnimationSpineComplete>();
         animationSpine.ClearTrackAnm("animation");
         ObjectPools.Instance.Deactivate(gameObject);
     }

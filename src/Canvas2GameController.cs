@@ -218,8 +218,8 @@ public class Canvas2GameController : Singleton<Canvas2GameController>
 
   public void TextBaseScoreIncreaseAnimationSpeed()
   {
-    float num = Mathf.Ceil(Singleton<GameManager>.Instance.score * Time.deltaTime / textBaseScoreIncreaseAnimationSpeed);
-    scoreComplete = Mathf.Clamp(scoreComplete + num, 0.0f, Singleton<GameManager>.Instance.score);
+    float increase = Mathf.Ceil(Singleton<GameManager>.Instance.score * Time.deltaTime / textBaseScoreIncreaseAnimationSpeed);
+    scoreComplete = Mathf.Clamp(scoreComplete + increase, 0.0f, Singleton<GameManager>.Instance.score);
     textScoreComplete.text = scoreComplete.ToString();
     if (scoreComplete >= Singleton<GameManager>.Instance.score)
     {

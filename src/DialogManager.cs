@@ -63,16 +63,16 @@ public class DialogManager : Singleton<DialogManager>
     {
       byte[] results = www.downloadHandler.data;
       var body = System.Text.Encoding.UTF8.GetString(results, 0, results.Length);
-      var N = JSON.Parse(body);
-      string linkPBM = (string)N["link"];
-      string textPBM = (string)N["text"];
-      string linkpr = (string)N["linkpr"];
-      string imgpr = (string)N["imgpr"];
+      var json = JSON.Parse(body);
+      string linkPBM = json["link"];
+      string textPBM = json["text"];
+      string linkpr = json["linkpr"];
+      string imgpr = json["imgpr"];
 
       if (linkPBM.Length > 0 && textPBM.Length > 0)
       {
         dialogPBM.SetActive(true);
-        textDialogPBM.text = textPBM.ToString();
+        textDialogPBM.text = textPBM;
         linkUpgradePBM = linkPBM;
       }
 
@@ -142,18 +142,17 @@ public class DialogManager : Singleton<DialogManager>
       imageDialog.sprite = Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0f, 0f), 100.0f);
 
       //Chỉnh lại hình ảnh phù hợp theo kích thước màn hình
-      float heightScreen = (float)Screen.width;
-      float widthScreen = (float)Screen.height;
-      float widthCanvas = this.widthCanvas;
-      float tyLeImgMaxWidth = widthCanvas / tex.width;
-      float tyLeImgMaxHeight = widthCanvas * widthScreen / (heightScreen * tex.height);
-      if ((tyLeImgMaxWidth * tex.height) <= (widthCanvas * widthScreen / heightScreen))
+      float widthScreen = Screen.width;
+      float heightScreen = Screen.height;
+      float ratioMaxWidth = widthCanvas / tex.width;
+      float ratioMaxHeight = widthCanvas * heightScreen / (widthScreen * tex.height);
+      if ((ratioMaxWidth * tex.height) <= (widthCanvas * heightScreen / widthScreen))
       {
-        imageDialog.GetComponent<RectTransform>().sizeDelta = new Vector2(widthCanvas, tex.height * tyLeImgMaxWidth);
+        imageDialog.GetComponent<RectTransform>().sizeDelta = new Vector2(widthCanvas, tex.height * ratioMaxWidth);
       }
       else
       {
-        imageDialog.GetComponent<RectTransform>().sizeDelta = new Vector2(tyLeImgMaxHeight * tex.width, (widthCanvas * widthScreen / heightScreen));
+        imageDialog.GetComponent<RectTransform>().sizeDelta = new Vector2(ratioMaxHeight * tex.width, (widthCanvas * heightScreen / widthScreen));
       }
       dialogAds.SetActive(true);
     }

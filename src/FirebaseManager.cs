@@ -22,9 +22,9 @@ public class FirebaseManager : Singleton<FirebaseManager>
 		"0"
 	};
 
-	private string string1 = "game_config";
+	private string nodeConfig = "game_config";
 
-	private string string2 = "android";
+	private string nodePlatform = "android";
 
 	private string keyFull = "step_show_ads";
 
@@ -91,7 +91,7 @@ public class FirebaseManager : Singleton<FirebaseManager>
 		{
 			defaultInstance.SetEditorDatabaseUrl(defaultInstance.Options.DatabaseUrl);
 		}
-		FirebaseDatabase.DefaultInstance.GetReference(this.string1).Child(this.string2).GetValueAsync().ContinueWith(delegate(Task<DataSnapshot> task)
+		FirebaseDatabase.DefaultInstance.GetReference(this.nodeConfig).Child(this.nodePlatform).GetValueAsync().ContinueWith(delegate(Task<DataSnapshot> task)
 		{
 			if (task.IsFaulted)
 			{
@@ -120,7 +120,7 @@ public class FirebaseManager : Singleton<FirebaseManager>
 				});
 			}
 		});
-		FirebaseDatabase.DefaultInstance.GetReference(this.string1).Child(this.string2).ValueChanged += this.HandleValueChanged;
+		FirebaseDatabase.DefaultInstance.GetReference(this.nodeConfig).Child(this.nodePlatform).ValueChanged += this.HandleValueChanged;
 	}
 
 	private void HandleValueChanged(object sender, ValueChangedEventArgs args)

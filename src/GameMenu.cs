@@ -55,7 +55,7 @@ public class GameMenu : Singleton<GameMenu>
             mTimeStart = Int64.Parse(PlayerPrefs.GetString("TimeStartReward"));
 
         } else {
-            mTimeStart = Int64.Parse("0");
+            mTimeStart = 0;
         }
     }
 
@@ -133,7 +133,7 @@ public class GameMenu : Singleton<GameMenu>
         {
             yield return new WaitForSeconds(0.1f);
             ModelApp item = Singleton<LevelGame>.Instance.listApp[i];
-            GameObject newObject = Instantiate(ButtonOtherApp, GeneratorOtherApp.transform) as GameObject;
+            GameObject newObject = Instantiate(ButtonOtherApp, GeneratorOtherApp.transform);
             newObject.GetComponent<ButtonGameOtherApp>().SetParam(item.link, item.img);
             newObject.GetComponentInChildren<Text>().text = Singleton<LevelGame>.Instance.listApp[i].name;
             
@@ -145,7 +145,7 @@ public class GameMenu : Singleton<GameMenu>
         for (int i = 0; i < n; i++)
         {
             yield return new WaitForSeconds(0.2f);
-            GameObject newObjectCoin = Instantiate(objectCoin, theTranform) as GameObject;
+            GameObject newObjectCoin = Instantiate(objectCoin, theTranform);
             newObjectCoin.GetComponent<ImageCoin>().target = imageCoin;
         }
     }

@@ -62,8 +62,7 @@ public class ItemController : MonoBehaviour
     {
         if (other != null)
         {
-            Vector2 vector;
-            vector = new Vector2();
+            Vector2 vector = new Vector2();
             foreach (ContactPoint2D hit in other.contacts)
             {
                 vector = other.contacts[0].point;
@@ -88,10 +87,10 @@ public class ItemController : MonoBehaviour
                 {
                     AudioManager.Instance.Play(audioSource, nameAudioClip_Dat);
                 }
-                var gameobject4 = ObjectPools.Instance.GetPooledObject(10, vector, Quaternion.identity);
-                var animationSpine2 = gameobject4.GetComponent<AnimationSpineKhoi>();
-                animationSpine2.GetScale(force);
-                animationSpine2.ClearTrackAnm("animation");
+                var smoke = ObjectPools.Instance.GetPooledObject(10, vector, Quaternion.identity);
+                var smokeAnimation = smoke.GetComponent<AnimationSpineKhoi>();
+                smokeAnimation.GetScale(force);
+                smokeAnimation.ClearTrackAnm("animation");
             }
 
         }
@@ -130,11 +129,11 @@ public class ItemController : MonoBehaviour
     {
         GameManager.Instance.listAudioSource.Remove(audioSource);
         GameManager.Instance.SetScore_NumberPower(numberPower);
-        var gameobject3 = ObjectPools.Instance.GetPooledObject(indexPool, transform.position, Quaternion.identity);
-        var animationSpine1 = gameobject3.GetComponent<AnimationSpineComplete>();
-        animationSpine1.ClearTrackAnm("animation");
-        animationSpine1.SetAudioSource();
-        AudioManager.Instance.Play(animationSpine1.audioSource, nameAudioClipVo);
+        var breakEffect = ObjectPools.Instance.GetPooledObject(indexPool, transform.position, Quaternion.identity);
+        var breakAnimation = breakEffect.GetComponent<AnimationSpineComplete>();
+        breakAnimation.ClearTrackAnm("animation");
+        breakAnimation.SetAudioSource();
+        AudioManager.Instance.Play(breakAnimation.audioSource, nameAudioClipVo);
         ObjectPools.Instance.Deactivate(gameObject);
         Reset();
     }

@@ -26,8 +26,8 @@ public class Monster1 : Monsters
                 skeletonAnimation.state.ClearTrack(0);
                 skeletonAnimation.skeleton.SetToSetupPose();
                 this.PostEvent(EventID.OnPower, numberPower);
-                var gameobject = ObjectPools.Instance.GetPooledObject(9, transform.position, Quaternion.identity);
-                var animationSpine = gameobject.GetComponent<AnimationSpineComplete>();
+                var explosion = ObjectPools.Instance.GetPooledObject(9, transform.position, Quaternion.identity);
+                var animationSpine = explosion.GetComponent<AnimationSpineComplete>();
                 animationSpine.ClearTrackAnm("animation");
             }
         };
@@ -49,25 +49,25 @@ public class Monster1 : Monsters
                 {
                     Rigidbody2D rb = hit.GetComponent<Rigidbody2D>();
                      rb.AddExplosionForce(power, explosionPos, radius);
-                    Vector3 temp = rb.transform.position - explosionPos;
-                    float calc = 1 - (temp.magnitude / radius);
+                    Vector3 offset = rb.transform.position - explosionPos;
+                    float wearoff = 1 - (offset.magnitude / radius);
 
 
                     if (hit.GetComponent<ItemController>() != null)
                     {
                         ItemController itemController = hit.GetComponent<ItemController>();
-                        itemController.CollisionBoom((temp.normalized * power * calc).magnitude);
+                        itemController.CollisionBoom((offset.normalized * power * wearoff).magnitude);
                     }
                     if (hit.GetComponent<Monsters>() != null)
                     {
-                        Monsters itemController = hit.GetComponent<Monsters>();
-                        itemController.CollisionBoom((temp.normalized * power * calc).magnitude);
+                        Monsters monster = hit.GetComponent<Monsters>();
+                        monster.CollisionBoom((offset.normalized * power * wearoff).magnitude);
                     }
 
                     if (hit.GetComponent<Cord>() != null)
                     {
                         Cord cord = hit.GetComponent<Cord>();
-                        cord.CollisionBoom((temp.normalized * power * calc).magnitude);
+                        cord.CollisionBoom((offset.normalized * power * wearoff).magnitude);
                     }
 
                 }
@@ -81,16 +81,16 @@ public class Monster1 : Monsters
     {
         yield return new WaitForSeconds(0.1f);
         AudioManager.Instance.Play("BomNo");
-        var gameobject = ObjectPools.Instance.GetPooledObject(9, transform.position, Quaternion.identity);
-        var animationSpine = gameobject.GetComponent<AnimationSpineComplete>();
+        var explosion = ObjectPools.Instance.GetPooledObject(9, transform.position, Quaternion.identity);
+        var animationSpine = explosion.GetComponent<AnimationSpineComplete>();
         animationSpine.ClearTrackAnm("animation");
         ObjectPools.Instance.Deactivate(gameObject);
     }
     public override void Deactivate()
     {
         base.Deactivate();
-        var gameobject = ObjectPools.Instance.GetPooledObject(9, transform.position, Quaternion.identity);
-        var animationSpine = gameobject.GetComponent<AnimationSpineComplete>();
+        var explosion = ObjectPools.Instance.GetPooledObject(9, transform.position, Quaternion.identity);
+        var animationSpine = explosion.GetComponent<AnimationSpineComplete>();
         animationSpine.ClearTrackAnm("animation");
         ObjectPools.Instance.Deactivate(gameObject);
     }

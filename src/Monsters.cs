@@ -59,18 +59,17 @@ public class Monsters : MonoBehaviour
             float force = collisionForce(other);
             forceNeeded -= force;
 
-            Vector2 vector;
-            vector = new Vector2();
+            Vector2 vector = new Vector2();
             foreach (ContactPoint2D hit in other.contacts)
             {
                 vector = other.contacts[0].point;
             }
             if (force > 20)
             {
-                var gameobject4 = ObjectPools.Instance.GetPooledObject(10, vector, Quaternion.identity);
-                var animationSpine2 = gameobject4.GetComponent<AnimationSpineKhoi>();
-                animationSpine2.GetScale(force);
-                animationSpine2.ClearTrackAnm("animation");
+                var smoke = ObjectPools.Instance.GetPooledObject(10, vector, Quaternion.identity);
+                var smokeAnimation = smoke.GetComponent<AnimationSpineKhoi>();
+                smokeAnimation.GetScale(force);
+                smokeAnimation.ClearTrackAnm("animation");
             }
             if (forceNeeded <= 0)
             {

@@ -33,7 +33,7 @@ public class ObjectPools : Singleton<ObjectPools>
 
             for (int i = 0; i < theObjectPrefabs[index].totalObject; i++)
             {
-                var gameObject = (GameObject)Instantiate(theObjectPrefabs[index].objectPool, Vector3.zero, Quaternion.identity);
+                var gameObject = Instantiate(theObjectPrefabs[index].objectPool, Vector3.zero, Quaternion.identity);
                 gameObject.SetActive(false);
                 gameObject.transform.parent = transform;
                 listPool[index].Add(gameObject);
@@ -55,15 +55,15 @@ public class ObjectPools : Singleton<ObjectPools>
             }
         }
 
-        var ojGameObject = (GameObject)Instantiate(theObjectPrefabs[index].objectPool, position, rotation);
-       ojGameObject.transform.parent = transform;
-        listPool[index].Add(ojGameObject);
-        return ojGameObject;
+        var newObject = Instantiate(theObjectPrefabs[index].objectPool, position, rotation);
+       newObject.transform.parent = transform;
+        listPool[index].Add(newObject);
+        return newObject;
     }
 
-    public void Deactivate(GameObject oj)
+    public void Deactivate(GameObject pooledObject)
     {
-        oj.SetActive(false);
+        pooledObject.SetActive(false);
     }
 
     public void ResetObjectPools()

@@ -34,7 +34,7 @@ public class Weapon : MonoBehaviour
                     AudioManager.Instance.Play(audioSource, "RoiXuongGo");
                 }
 
-                var gameobject4 = ObjectPools.Instance.GetPooledObject(3, transform.position, Quaternion.identity);
+                ObjectPools.Instance.GetPooledObject(3, transform.position, Quaternion.identity);
             }
         }
 

@@ -14,9 +14,9 @@ namespace Spine.Unity.Examples
 
         IEnumerator Start()
         {
-            var x = GetComponent<SkeletonAnimation>();
+            var skeletonAnimation = GetComponent<SkeletonAnimation>();
 
-            if (x == null) yield break;
+            if (skeletonAnimation == null) yield break;
 
             while (true)
             {
@@ -25,7 +25,7 @@ namespace Spine.Unity.Examples
 #endif
                 yield return new WaitForSeconds(Random.Range(minimumDelay, maximumDelay));
 
-                x.state.SetAnimation(BlinkTrack, blinkAnimation, false);
+                skeletonAnimation.state.SetAnimation(BlinkTrack, blinkAnimation, false);
             }
         }
     }
