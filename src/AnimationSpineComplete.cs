@@ -19,9 +19,9 @@ public class AnimationSpineComplete : MonoBehaviour
         };
     }
 
-    public void ClearTrackAnm(string anm_name)
+    public void PlayAnimation(string animationName)
     {
-        skeletonAnimation.state.SetAnimation(0, anm_name, false);
+        skeletonAnimation.state.SetAnimation(0, animationName, false);
     }
 
     public void SetAudioSource()

@@ -6,7 +6,7 @@ public class AnimationSpineKhoi : AnimationSpineComplete
     public float scale2;
     public float scale3;
 
-    public void GetScale(float speed)
+    public void SetScale(float speed)
     {
         if(speed >= 20f && speed < 100f)
         {

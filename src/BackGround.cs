@@ -46,7 +46,7 @@ public class BackGround : Singleton<BackGround>
             Singleton<AudioManager>.Instance.Play(audioSource, "NuocBan");
             AnimationSpineComplete splash = Singleton<ObjectPools>.Instance.GetPooledObject(4,
               other.transform.position, Quaternion.identity).GetComponent<AnimationSpineComplete>();
-            splash.ClearTrackAnm("animation");
+            splash.PlayAnimation("animation");
         }
     }
 

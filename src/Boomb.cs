@@ -87,7 +87,7 @@ public class Boomb : Weapon
         AudioManager.Instance.Play("BomNo");
         var explosion = ObjectPools.Instance.GetPooledObject(9, transform.position, Quaternion.identity);
         var animationSpine = explosion.GetComponent<AnimationSpineComplete>();
-        animationSpine.ClearTrackAnm("animation");
+        animationSpine.PlayAnimation("animation");
         ObjectPools.Instance.Deactivate(gameObject);
     }
     public override void Reset()

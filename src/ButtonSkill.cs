@@ -14,12 +14,12 @@ public class ButtonSkill : MonoBehaviour
     [HideInInspector]
     public int numberScore = 1000;
 
-    public void getTextNumberSkill()
+    public void SetTextNumberSkill()
     {
         transform.GetComponentInChildren<Text>().text = numberSkill.ToString();
     }
 
-    public void getSpriteOut()
+    public void SetSpriteOut()
     {
         GetComponent<Image>().sprite = spriteOut;
     }

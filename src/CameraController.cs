@@ -49,7 +49,7 @@ public class CameraController : Singleton<CameraController>
         SetLimits();
 
         // first position start
-        GetPosition(Singleton<Girl>.Instance.transform.position, 0);
+        MoveToPosition(Singleton<Girl>.Instance.transform.position, 0);
     }
 
     void Update()
@@ -60,7 +60,7 @@ public class CameraController : Singleton<CameraController>
             {
                 Camera.main.orthographicSize = Mathf.Lerp(Camera.main.orthographicSize, 3, 2.5f * Time.deltaTime);
                 SetLimits();
-                GetPosition(Singleton<Girl>.Instance.transform.position, 0);
+                MoveToPosition(Singleton<Girl>.Instance.transform.position, 0);
             } else
             {
                 StartCoroutine(MovePointObject(Singleton<Character>.Instance.gameObject, 0.2f, 2.5f));
@@ -71,7 +71,7 @@ public class CameraController : Singleton<CameraController>
 
                     Camera.main.orthographicSize = cameraSizeMax;
                     SetLimits();
-                    GetPosition(new Vector3(0, 0, transform.position.z), 0);
+                    MoveToPosition(new Vector3(0, 0, transform.position.z), 0);
                     if (Mathf.Abs(Camera.main.orthographicSize - cameraSizeMax) < 0.1f)
                     {
                         GameManager.gameState = GameState.Play;
@@ -197,18 +197,18 @@ public class CameraController : Singleton<CameraController>
         Ymax = currentPoint.y + bgY - height;
     }
 
-    public void GetPosition(Vector3 vt3, float vtLerp)
+    public void MoveToPosition(Vector3 point, float speedLerp)
     {
-        float Xpoint = Mathf.Clamp(vt3.x, Xmin, Xmax);
-        float Ypoint = Mathf.Clamp(vt3.y, Ymin, Ymax);
+        float Xpoint = Mathf.Clamp(point.x, Xmin, Xmax);
+        float Ypoint = Mathf.Clamp(point.y, Ymin, Ymax);
 
-        if (vtLerp == 0)
+        if (speedLerp == 0)
         {
             transform.position = new Vector3(Xpoint, Ypoint, transform.position.z);
         } else
         {
             Vector3 vectPosition = new Vector3(Xpoint, Ypoint, transform.position.z);
-            transform.position = Vector3.Lerp(transform.position, vectPosition, vtLerp * Time.deltaTime);
+            transform.position = Vector3.Lerp(transform.position, vectPosition, speedLerp * Time.deltaTime);
             if (Vector3.Distance(transform.position, vectPosition) < 0.1f)
             {
                 transform.position = new Vector3(vectPosition.x, vectPosition.y, transform.position.z);
@@ -219,7 +219,7 @@ public class CameraController : Singleton<CameraController>
     IEnumerator MovePointObject(GameObject character, float time, float spLerp)
     {
         yield return new WaitForSeconds(time);
-        GetPosition(character.transform.position, spLerp);
+        MoveToPosition(character.transform.position, spLerp);
     }
 
     private void OnShaked()

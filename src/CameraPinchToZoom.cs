@@ -29,7 +29,7 @@ public class CameraPinchToZoom : MonoBehaviour
 
             GetComponent<CameraController>().SetLimits();
 
-            Singleton<CameraController>.Instance.GetPosition(transform.position, 0);
+            Singleton<CameraController>.Instance.MoveToPosition(transform.position, 0);
         }
     }
 }

@@ -65,7 +65,7 @@ public class GameManager : Singleton<GameManager>
 
         for (int i = 0; i < buttonSkills.Length; i++)
         {
-            buttonSkills[i].getTextNumberSkill();
+            buttonSkills[i].SetTextNumberSkill();
         }
         buttonSkillCurrent = GetButtonSkillNext();
         Singleton<Character>.Instance.Reset();
@@ -156,10 +156,10 @@ public class GameManager : Singleton<GameManager>
             return;
         }
         buttonSkillCurrent.numberSkill--;
-        buttonSkillCurrent.getTextNumberSkill();
+        buttonSkillCurrent.SetTextNumberSkill();
         if (buttonSkillCurrent.numberSkill <= 0)
         {
-            buttonSkillCurrent.getSpriteOut();
+            buttonSkillCurrent.SetSpriteOut();
             buttonSkillCurrent = GetButtonSkillNext();
             Singleton<Character>.Instance.TakeWeapon();
             if (buttonSkillCurrent == null && !Singleton<Girl>.Instance.isBreakWire)

@@ -89,8 +89,8 @@ public class ItemController : MonoBehaviour
                 }
                 var smoke = ObjectPools.Instance.GetPooledObject(10, vector, Quaternion.identity);
                 var smokeAnimation = smoke.GetComponent<AnimationSpineKhoi>();
-                smokeAnimation.GetScale(force);
-                smokeAnimation.ClearTrackAnm("animation");
+                smokeAnimation.SetScale(force);
+                smokeAnimation.PlayAnimation("animation");
             }
 
         }
@@ -131,7 +131,7 @@ public class ItemController : MonoBehaviour
         GameManager.Instance.SetScore_NumberPower(numberPower);
         var breakEffect = ObjectPools.Instance.GetPooledObject(indexPool, transform.position, Quaternion.identity);
         var breakAnimation = breakEffect.GetComponent<AnimationSpineComplete>();
-        breakAnimation.ClearTrackAnm("animation");
+        breakAnimation.PlayAnimation("animation");
         breakAnimation.SetAudioSource();
         AudioManager.Instance.Play(breakAnimation.audioSource, nameAudioClipVo);
         ObjectPools.Instance.Deactivate(gameObject);

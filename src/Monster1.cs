@@ -28,7 +28,7 @@ public class Monster1 : Monsters
                 this.PostEvent(EventID.OnPower, numberPower);
                 var explosion = ObjectPools.Instance.GetPooledObject(9, transform.position, Quaternion.identity);
                 var animationSpine = explosion.GetComponent<AnimationSpineComplete>();
-                animationSpine.ClearTrackAnm("animation");
+                animationSpine.PlayAnimation("animation");
             }
         };
     }
@@ -83,7 +83,7 @@ public class Monster1 : Monsters
         AudioManager.Instance.Play("BomNo");
         var explosion = ObjectPools.Instance.GetPooledObject(9, transform.position, Quaternion.identity);
         var animationSpine = explosion.GetComponent<AnimationSpineComplete>();
-        animationSpine.ClearTrackAnm("animation");
+        animationSpine.PlayAnimation("animation");
         ObjectPools.Instance.Deactivate(gameObject);
     }
     public override void Deactivate()
@@ -91,7 +91,7 @@ public class Monster1 : Monsters
         base.Deactivate();
         var explosion = ObjectPools.Instance.GetPooledObject(9, transform.position, Quaternion.identity);
         var animationSpine = explosion.GetComponent<AnimationSpineComplete>();
-        animationSpine.ClearTrackAnm("animation");
+        animationSpine.PlayAnimation("animation");
         ObjectPools.Instance.Deactivate(gameObject);
     }
 }

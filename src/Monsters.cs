@@ -68,8 +68,8 @@ public class Monsters : MonoBehaviour
             {
                 var smoke = ObjectPools.Instance.GetPooledObject(10, vector, Quaternion.identity);
                 var smokeAnimation = smoke.GetComponent<AnimationSpineKhoi>();
-                smokeAnimation.GetScale(force);
-                smokeAnimation.ClearTrackAnm("animation");
+                smokeAnimation.SetScale(force);
+                smokeAnimation.PlayAnimation("animation");
             }
             if (forceNeeded <= 0)
             {

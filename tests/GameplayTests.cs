@@ -279,7 +279,7 @@ public class GameplayTests
         var pools = ObjectPools.Instance;
         var effects = Enumerable.Range(0, 3).Select(_ => pools.GetPooledObject(3, Vector3.zero, Quaternion.identity)).ToList();
         Assert.Equal(3, World.Pool(3).Count);
-        effects[0].GetComponent<AnimationSpineComplete>().ClearTrackAnm("animation");
+        effects[0].GetComponent<AnimationSpineComplete>().PlayAnimation("animation");
         Engine.Run(0.6f);
         Assert.False(effects[0].activeSelf);
         pools.ResetObjectPools();
