@@ -31,7 +31,7 @@ public class CameraController : Singleton<CameraController>
 
     private bool isDelayComplete = true;
 
-    private bool checkRoomGirl = false;
+    private bool checkZoomGirl = false;
 
     [HideInInspector]
     public float cameraSizeMax;  // size camera max
@@ -56,7 +56,7 @@ public class CameraController : Singleton<CameraController>
     {
         if (GameManager.gameState == GameState.Start)
         {
-            if (Camera.main.orthographicSize > 3.1f && checkRoomGirl == false)
+            if (Camera.main.orthographicSize > 3.1f && checkZoomGirl == false)
             {
                 Camera.main.orthographicSize = Mathf.Lerp(Camera.main.orthographicSize, 3, 2.5f * Time.deltaTime);
                 SetLimits();

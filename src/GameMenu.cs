@@ -140,12 +140,12 @@ public class GameMenu : Singleton<GameMenu>
         }
     }
 
-    IEnumerator GeneratorImageCoin(int n, Transform theTranform)
+    IEnumerator GeneratorImageCoin(int n, Transform theTransform)
     {
         for (int i = 0; i < n; i++)
         {
             yield return new WaitForSeconds(0.2f);
-            GameObject newObjectCoin = Instantiate(objectCoin, theTranform);
+            GameObject newObjectCoin = Instantiate(objectCoin, theTransform);
             newObjectCoin.GetComponent<ImageCoin>().target = imageCoin;
         }
     }

@@ -19,9 +19,9 @@ public class Monster1 : Monsters
     public override void Start()
     {
         base.Start();
-        skeletonAnimation.AnimationState.Complete += delegate (TrackEntry boombTrack)
+        skeletonAnimation.AnimationState.Complete += delegate (TrackEntry trackEntry)
         {
-            if (boombTrack.ToString() == "anim_va_cham")
+            if (trackEntry.ToString() == "anim_va_cham")
             {
                 skeletonAnimation.state.ClearTrack(0);
                 skeletonAnimation.skeleton.SetToSetupPose();
@@ -73,11 +73,11 @@ public class Monster1 : Monsters
                 }
             }
             isBoomb = false;
-            StartCoroutine(Deactivate1());
+            StartCoroutine(DeactivateAfterExplosion());
         }
 
     }
-    IEnumerator Deactivate1()
+    IEnumerator DeactivateAfterExplosion()
     {
         yield return new WaitForSeconds(0.1f);
         AudioManager.Instance.Play("BomNo");

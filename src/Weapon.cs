@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Weapon : MonoBehaviour
 {
-    protected Rigidbody2D theRigibody2D;
+    protected Rigidbody2D theRigidbody2D;
     public float mass;
     [HideInInspector]
     public WeaponState weaponState;
@@ -15,8 +15,8 @@ public class Weapon : MonoBehaviour
     private void Awake()
     {
         spriteRenderer = GetComponent<SpriteRenderer>();
-        theRigibody2D = GetComponent<Rigidbody2D>();
-        theRigibody2D.isKinematic = true;
+        theRigidbody2D = GetComponent<Rigidbody2D>();
+        theRigidbody2D.isKinematic = true;
     }
     public virtual void Start()
     {
@@ -43,7 +43,7 @@ public class Weapon : MonoBehaviour
     public virtual void Reset()
     {
         weaponState = WeaponState.Idle;
-        theRigibody2D.isKinematic = true;
+        theRigidbody2D.isKinematic = true;
         spriteRenderer.enabled = false;
         audioSource.volume = AudioManager.Instance.effectVolume;
         GameManager.Instance.listAudioSource.Add(audioSource);
