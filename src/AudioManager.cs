@@ -25,7 +25,6 @@ public class AudioManager : Singleton<AudioManager>
     [HideInInspector]
     public float musicVolume = 0.7f, effectVolume = 1;
 
-    [SerializeField]
     void Awake()
     {
         // The first instance takes the slot and survives scene changes, and any later copy
